@@ -49,9 +49,11 @@ namespace PuzzlePlayer.Tests
 
         static T Open<T>() where T : class => Host.FindAll<T>().LastOrDefault();
 
-        /// <summary>Your Photo, the photo file chosen in the open dialog.</summary>
+        /// <summary>Your Photo, among the win choices once the puzzle is auto-won, the photo file chosen in the open dialog.</summary>
         static CustomImageDialog YourPhoto(string file)
         {
+            Host.Click(Host.Find<ButtonBase>("ButtonWin"));
+            Assert.True(Host.RunUntil(() => Host.Find<UIElement>("WinChoices").Visibility == Visibility.Visible));
             Host.Click(Host.Find<ButtonBase>("ButtonCustom"));
             var dialog = Open<CustomImageDialog>();
             Host.QueueOpenFile(file);

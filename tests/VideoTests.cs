@@ -127,6 +127,8 @@ namespace PuzzlePlayer.Tests
         {
             Start("http://puzzle-media.example/clip.mp4", "clip.mp4");
             Assert.True(Host.RunUntil(() => Table?.IsPlaying == true));
+            Host.Click(Host.Find<Button>("ButtonWin"));
+            Assert.True(Host.RunUntil(() => Host.Find<UIElement>("WinChoices").Visibility == Visibility.Visible));
             Host.Click(Host.Find<Button>("ButtonCustom"));
             Host.QueueOpenFile(Serve("mine.mp4", Mp4(300, 300)));
             Host.Click(Host.Find<Button>("ButtonLoadImage"));

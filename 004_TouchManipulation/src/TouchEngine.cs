@@ -614,14 +614,14 @@ namespace TouchManipulation
         }
         /// <summary>
         /// This is the bearing of p1 seen from p2 with y pointing up, using the names dY and dX as
-        /// they stand. It returns 0 whenever the points share an x or a y, and that includes p1
-        /// lying directly above or below p2.
+        /// they stand. With p1 directly above or below p2 the division gives an infinity, so the
+        /// angle is +/-pi/2; it returns 0 only when the points are the same.
         /// </summary>
         private static double GetAngle(Point p1, Point p2)
         {
             double dY = p1.X - p2.X;
             double dX = p2.Y - p1.Y;
-            if (dY == 0 | dX == 0) { return 0; }
+            if (dY == 0 & dX == 0) { return 0; }
             double angle = Math.Atan(dX / dY);
             if (dY < 0) { return Math.PI + angle; }
             return angle;

@@ -59,7 +59,7 @@ namespace SimplePlayer
             Loader.LoadPuzzleBrush(ImageUri, Filename, Callback);
         }
 
-        IPuzzlePlayer GetPuzzlePlayer()
+        public IPuzzlePlayer GetPuzzlePlayer()
         {
             if (PuzzlePlayer == null)
             {

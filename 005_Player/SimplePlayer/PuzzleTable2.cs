@@ -40,6 +40,7 @@ namespace SimplePlayer
         MediaElement ClickSound;
         TouchEngine TouchEngine;
         DispatcherTimer Timer;
+        bool HintOn;
         Random rnd = new Random();
 
         PuzzleFactory PuzzleFactory;
@@ -238,9 +239,10 @@ namespace SimplePlayer
 
             PuzzleFactory = new PuzzleFactory();
             PuzzleFactory.Randomize = true;
-            // Columns and rows keep the picture's shape: Count 12 on a 4:3 picture gives 4 by 3.
-            PuzzleFactory.HorizontalCount = Convert.ToInt32(Math.Round(Math.Sqrt(Count * ImageRatio)));
-            PuzzleFactory.VerticalCount = Convert.ToInt32(Math.Round(Math.Sqrt(Count / ImageRatio)));
+            // Columns and rows keep the picture's shape: Count 12 on a 4:3 picture gives 4 by 3; there
+            // is at least one of each.
+            PuzzleFactory.HorizontalCount = Math.Max(1, Convert.ToInt32(Math.Round(Math.Sqrt(Count * ImageRatio))));
+            PuzzleFactory.VerticalCount = Math.Max(1, Convert.ToInt32(Math.Round(Math.Sqrt(Count / ImageRatio))));
             PuzzleFactory.GetInteractivePiece = () => new InteractivePiece();
 
             // The puzzle fits the table's limiting side: on a table wider than the picture, the
@@ -282,7 +284,7 @@ namespace SimplePlayer
                 return;
             }
             StopTimer();
-            Picture.Visibility = Visibility.Collapsed;
+            if (HintOn) ShowHint(); else Picture.Visibility = Visibility.Collapsed;
 
             if (AfterFinishCreatingPuzzle != null)
                 AfterFinishCreatingPuzzle(this, EventArgs.Empty);
@@ -601,10 +603,14 @@ namespace SimplePlayer
 
         /// <summary>
         /// Moves the pieces home one by one at angle 0, where they join, and ends like a win;
-        /// the game counts as cheated.
+        /// the game counts as cheated. Does nothing while the table is still creating.
         /// </summary>
         public void AssemblePuzzle()
         {
+            if (Timer != null)
+            {
+                return;
+            }
             Cheated = true;
             IsAssemblingPuzzle = true;
             PiecesToAssemble = Pieces.OrderBy(o => o.Visuals.Min(v => GetIndex(v))).ToList();
@@ -651,16 +657,19 @@ namespace SimplePlayer
 
         #region Hint
         /// <summary>
-        /// Shows the picture faintly where the puzzle goes, under the pieces.
+        /// Shows the picture faintly where the puzzle goes, under the pieces; it stays on after
+        /// later deals until HideHint.
         /// </summary>
         public void ShowHint()
         {
+            HintOn = true;
             Picture.Opacity = HintOpacity;
             Picture.Visibility = Visibility.Visible;
         }
 
         public void HideHint()
         {
+            HintOn = false;
             Picture.Visibility = Visibility.Collapsed;
         }
         #endregion

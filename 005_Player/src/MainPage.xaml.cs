@@ -850,7 +850,7 @@ namespace Player
 		}
 		void CustomImageDialog_SharePuzzle(object sender, SharePuzzleEventArgs e)
 		{
-			SharePackage share = new SharePackage(e.PuzzleId, Count, !this.ShowPreview);
+			SharePackage share = new SharePackage(e.PuzzleId, e.Count, e.HidePreview);
 			share.ShowShareDialog();
 		}
 

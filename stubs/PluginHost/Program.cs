@@ -1,5 +1,6 @@
 // Stand-in for the browser plug-in: takes the page's init parameters as Key=Value arguments,
-// creates EmbeddedPlayer.App, raises Startup and runs the dispatcher until standard input closes.
+// queues any --answer OK|Cancel for message boxes asked at start, creates EmbeddedPlayer.App,
+// raises Startup and runs the dispatcher until standard input closes.
 // Each line read prints the visual tree as the plug-in would show it, plus what the page was asked.
 // A line may first give the user's input: click NAME | toggle NAME | type NAME TEXT |
 // select NAME INDEX | drag X1,Y1 X2,Y2 | openfile PATH | savefile PATH | answer OK|Cancel | wait MS
@@ -24,6 +25,8 @@ static class Program
 
         // Relative addresses such as the bundled PuzzleConfig.xml resolve against the package folder.
         System.IO.Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+        for (int i = 0; i + 1 < args.Length; i++)
+            if (args[i] == "--answer") Host.QueueMessageBox(Enum.Parse<MessageBoxResult>(args[i + 1]));
         Host.Start(() => new EmbeddedPlayer.App(), initParams, wh[0], wh[1]);
 
         string line;
@@ -41,18 +44,20 @@ static class Program
     {
         string[] p = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         if (p.Length == 0) return;
+        bool reached = true;
         switch (p[0])
         {
-            case "click": Host.Click(Host.Find<ButtonBase>(p[1])); break;
-            case "toggle": Host.Toggle(Host.Find<ToggleButton>(p[1])); break;
-            case "type": Host.TypeText(Host.Find<TextBox>(p[1]), p.Length > 2 ? p[2] : ""); break;
-            case "select": Host.Select(Host.Find<Selector>(p[1]), int.Parse(p[2])); break;
+            case "click": reached = Host.Click(Host.Find<ButtonBase>(p[1])); break;
+            case "toggle": reached = Host.Toggle(Host.Find<ToggleButton>(p[1])); break;
+            case "type": reached = Host.TypeText(Host.Find<TextBox>(p[1]), p.Length > 2 ? p[2] : ""); break;
+            case "select": reached = Host.Select(Host.Find<Selector>(p[1]), int.Parse(p[2])); break;
             case "drag": Host.Drag(ParsePoint(p[1]), ParsePoint(p[2])); break;
             case "openfile": Host.QueueOpenFile(p[1]); break;
             case "savefile": Host.QueueSaveFile(p[1]); break;
             case "answer": Host.QueueMessageBox(Enum.Parse<MessageBoxResult>(p[1])); break;
             case "wait": Thread.Sleep(int.Parse(p[1])); break;
         }
+        if (!reached) Console.WriteLine("input failed: " + p[1] + " is not shown or not enabled");
     }
 
     static Point ParsePoint(string s)

@@ -170,10 +170,24 @@ namespace Silverlight.Hosting
         }
 
         // ---- controls ----
-        public static void Click(ButtonBase button) { Invoke(() => button.PerformClick()); WaitIdle(); }
-        public static void Toggle(ToggleButton button) => Click(button);
-        public static void TypeText(TextBox box, string text) { Invoke(() => { box.Focus(); box.Text = text; }); WaitIdle(); }
-        public static void Select(Selector selector, int index) { Invoke(() => selector.SelectedIndex = index); WaitIdle(); }
+        // Input reaches only a control that is shown and enabled, its ancestors included; each returns whether it did.
+        static bool Reachable(UIElement element) => Invoke(() =>
+        {
+            for (UIElement e = element; e != null; e = e.VisualParent)
+                if (e.Visibility != Visibility.Visible || e is Control c && !c.IsEnabled) return false;
+            return true;
+        });
+        static bool Input(UIElement element, Action action)
+        {
+            if (!Reachable(element)) return false;
+            Invoke(action);
+            WaitIdle();
+            return true;
+        }
+        public static bool Click(ButtonBase button) => Input(button, () => button.PerformClick());
+        public static bool Toggle(ToggleButton button) => Click(button);
+        public static bool TypeText(TextBox box, string text) => Input(box, () => { box.Focus(); box.Text = text; });
+        public static bool Select(Selector selector, int index) => Input(selector, () => selector.SelectedIndex = index);
         public static void Slide(RangeBase slider, double value) { Invoke(() => slider.Value = value); WaitIdle(); }
         public static void KeyDown(UIElement element, Key key)
         {

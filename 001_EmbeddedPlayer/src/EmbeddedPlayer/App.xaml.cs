@@ -85,7 +85,17 @@ namespace EmbeddedPlayer
                 };
 
 
-                  
+                // A game saved for this puzzle is offered first; declined, it is deleted.
+                if (Player.MainPage.SavedGameExists(config.PuzzleId))
+                {
+                    if (System.Windows.MessageBox.Show("You have a saved game for this puzzle. Do you want to resume it?", "JallaRia", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
+                    {
+                        ((Player.MainPage)loader.GetPuzzlePlayer()).LoadEntireState();
+                        return;
+                    }
+                    Player.MainPage.DeleteSavedGame();
+                }
+
                 loader
                     .LoadPuzzle
                         (
