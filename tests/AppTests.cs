@@ -217,37 +217,46 @@ namespace PuzzlePlayer.Tests
             Assert.True(Host.RunUntil(() => Host.FindAll<Player.MessageBox>().Any(m => m.Text.StartsWith("Your game has been saved"))));
         }
 
-        /// <summary>Clears the table the way MainPage does before another puzzle, then brings the saved game back.</summary>
-        static void Restore(MainPage page, double zoom)
+        /// <summary>Starts App again on the same isolated storage with the answer to the offer to resume queued; the offer must come.</summary>
+        static MainPage Restart(MessageBoxResult answer, params string[] initParams)
         {
-            Host.Invoke(() => { Table.Clear(); Table.NewGame(); page.LoadEntireState(); });
-            Assert.True(Host.RunUntil(() => Visuals().Count == 4 && Table.Zoom == zoom));
+            int shown = Host.MessageBoxes.Count;
+            Host.QueueMessageBox(answer);
+            var page = Start(initParams);
+            Assert.StartsWith("You have a saved game for this puzzle", Assert.Single(Host.MessageBoxes.Skip(shown)));
+            return page;
         }
 
+        static IEnumerable<(int, double, double)> Places(IEnumerable<PieceState> pieces) => pieces.Select(p => (p.Index, Math.Round(p.Position.X, 3), Math.Round(p.Position.Y, 3)));
+
         [Fact]
-        public void SaveGame_UrlPuzzle_ComesBackWithPiecesZoomAndPosition()
+        public void SaveGame_UrlPuzzle_OfferedAtItsNextStart_ResumedOrDeclinedAndDeleted()
         {
             MainPage.DeleteSavedGame();
-            var page = Start(Page("save1", 4));
+            Start(Page("save1", 4));
             Host.Slide(Find<Slider>("Zoom"), 2);
             Host.Invoke(() => Table.SetTablePosition(new Point(30, -20)));
             var saved = LaidApart();
             Save();
-            Assert.True(MainPage.SavedGameExists("save1") && MainPage.SavedGameExists(null));
-            Assert.False(MainPage.SavedGameExists("other"));
 
-            Host.Invoke(() => Table.SetTablePosition(new Point()));
-            Restore(page, 2);
+            int shown = Host.MessageBoxes.Count;
+            Start(Page("other1", 4));
+            Assert.Equal(shown, Host.MessageBoxes.Count);
+
+            Restart(MessageBoxResult.OK, Page("save1", 4));
+            Assert.True(Host.RunUntil(() => Table.Zoom == 2));
             Assert.Equal(2, Host.Invoke(() => Find<Slider>("Zoom").Value));
             Assert.Equal(new Point(30, -20), Host.Invoke(() => Table.GetTablePosition()));
-            Assert.Equal(saved.Select(p => (p.Index, Math.Round(p.Position.X, 3), Math.Round(p.Position.Y, 3))), PiecesState().Select(p => (p.Index, Math.Round(p.Position.X, 3), Math.Round(p.Position.Y, 3))));
+            Assert.Equal(Places(saved), Places(PiecesState()));
 
-            MainPage.DeleteSavedGame();
-            Assert.False(MainPage.SavedGameExists(null) || MainPage.SavedGameExists("save1"));
+            Restart(MessageBoxResult.Cancel, Page("save1", 4));
+            Assert.False(MainPage.SavedGameExists(null));
+            Assert.Equal(1, Host.Invoke(() => Table.Zoom));
+            Assert.NotEqual(Places(saved), Places(PiecesState()));
         }
 
         [Fact]
-        public void SaveGame_LocalPhoto_StoresThePictureAndComesBack()
+        public void SaveGame_LocalPhoto_StoresThePictureAndResumesFromIt()
         {
             MainPage.DeleteSavedGame();
             var page = Start(Page("local1", 4));
@@ -257,7 +266,7 @@ namespace PuzzlePlayer.Tests
                 brush.OpenImage(new MemoryStream(EngineTests.Png()));
                 Table.Clear();
                 Table.NewGame();
-                page.PuzzleLoader.LoadPuzzle(brush, null, "mine.png", 4, true, null);
+                page.PuzzleLoader.LoadPuzzle(brush, null, "mine.png", 4, true, "local1");
             });
             Assert.True(Host.RunUntil(() => Visuals().Count == 4));
             var saved = LaidApart();
@@ -269,10 +278,10 @@ namespace PuzzlePlayer.Tests
                 photo.CopyTo(bytes);
                 Assert.Equal(EngineTests.Png(), bytes.ToArray());
             }
-            Assert.True(MainPage.SavedGameExists(null));
 
-            Restore(page, 1);
-            Assert.Equal(saved.Select(p => (p.Index, Math.Round(p.Position.X, 3))), PiecesState().Select(p => (p.Index, Math.Round(p.Position.X, 3))));
+            // The page's picture is not there: the game comes back from the stored photo.
+            Restart(MessageBoxResult.OK, Page("local1", 4).Select(a => a.Replace("photo.png", "none.png")).ToArray());
+            Assert.Equal(Places(saved), Places(PiecesState()));
             MainPage.DeleteSavedGame();
         }
 

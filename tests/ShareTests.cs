@@ -144,7 +144,15 @@ namespace PuzzlePlayer.Tests
             Host.Click(In<ButtonBase>(share, "LinkThis"));
             Assert.Equal("http://puzzles.example/?puzzle=" + p.Id, In<TextBox>(Open<LinkToPuzzleDialog>(), "TextUrl").Text);
             Host.Click(In<ButtonBase>(share, "EmailThis"));
-            Assert.NotNull(Open<SendEmailDialog>());
+            var email = Open<SendEmailDialog>();
+            Host.TypeText(In<TextBox>(email, "TextName"), "Me");
+            Host.TypeText(In<TextBox>(email, "TextEmails"), "friend@mail.example");
+            int mails = TestEnv.Server.Store.Mails.Count;
+            Host.Click(In<ButtonBase>(email, "ButtonSend"));
+            // The e-mail carries the invite's count and hidden preview, not the page's.
+            Assert.True(Host.RunUntil(() => TestEnv.Server.Store.Mails.Count > mails));
+            var m = TestEnv.Server.Store.Mails.Last();
+            Assert.Equal((p.Id, 24, true), (m.PuzzleId, m.Count, m.HidePreview));
         }
 
         [Fact]

@@ -101,8 +101,9 @@ namespace PuzzlePlayer.Tests
                 Assert.Equal(Visibility.Visible, picture.Visibility);
                 Assert.Equal(1.0, picture.Opacity);
                 Assert.Empty(Pieces(g.Table));
-                // Busy creating, a second puzzle does not start.
+                // Busy creating, a second puzzle does not start, nor does Auto Win.
                 Assert.False(g.Table.BeginCreatingPuzzle(g.Brush, 4, true, g.Table.ShowPuzzlePiece));
+                g.Table.AssemblePuzzle();
             });
             Assert.True(Host.RunUntil(() => g.Table.IsPlaying));
             Host.Invoke(() =>
@@ -118,6 +119,21 @@ namespace PuzzlePlayer.Tests
                     Assert.InRange(Canvas.GetTop(p), 0, 600 - p.Height);
                 }
             });
+            g.Table.Dispose();
+        }
+
+        [Fact]
+        public void Create_OnePieceOfAWidePicture_HasAtLeastOneRow()
+        {
+            var g = Start();
+            Host.Invoke(() =>
+            {
+                var wide = new ImagePuzzleBrush();
+                wide.OpenImage(EngineTests.Picture(80, 20));
+                Assert.True(g.Table.BeginCreatingPuzzle(wide, 1, true, g.Table.ShowPuzzlePiece));
+            });
+            Assert.True(Host.RunUntil(() => g.Table.IsPlaying));
+            Assert.Equal(new[] { (0, 0), (1, 0) }, Host.Invoke(() => Visuals(g.Table).Select(v => (v.col, v.row))));
             g.Table.Dispose();
         }
 
@@ -158,16 +174,16 @@ namespace PuzzlePlayer.Tests
             Host.TouchFrame((1, TouchAction.Up, new Point(c.X - 30, c.Y - 20)));
             Assert.Equal(370, Host.Invoke(() => Canvas.GetLeft(PieceOf(v))), 6);
             Assert.Equal(280, Host.Invoke(() => Canvas.GetTop(PieceOf(v))), 6);
-            // Two fingers turn it: the second swings 80 degrees round the first.
+            // Two fingers put down level turn it: the left one swings 80 degrees round the right one.
             c = Centre(v);
-            Point a = new Point(c.X - 40, c.Y), b = new Point(c.X + 40, c.Y);
+            Point a = new Point(c.X + 40, c.Y), b = new Point(c.X - 40, c.Y);
             Host.TouchFrame((1, TouchAction.Down, a), (2, TouchAction.Down, b));
             for (int deg = 20; deg <= 80; deg += 20)
             {
                 double r = deg * Math.PI / 180;
-                Host.TouchFrame((2, TouchAction.Move, new Point(a.X + 80 * Math.Cos(r), a.Y + 80 * Math.Sin(r))));
+                Host.TouchFrame((2, TouchAction.Move, new Point(a.X - 80 * Math.Cos(r), a.Y - 80 * Math.Sin(r))));
             }
-            Host.TouchFrame((1, TouchAction.Up, a), (2, TouchAction.Up, new Point(a.X + 80 * Math.Cos(80 * Math.PI / 180), a.Y + 80 * Math.Sin(80 * Math.PI / 180))));
+            Host.TouchFrame((1, TouchAction.Up, a), (2, TouchAction.Up, new Point(a.X - 80 * Math.Cos(80 * Math.PI / 180), a.Y - 80 * Math.Sin(80 * Math.PI / 180))));
             Assert.Equal(80, Host.Invoke(() => PieceOf(v).Angle), 6);
             // The touched piece is the selected one, the only one showing its turning handle.
             Host.Invoke(() => Assert.Equal(new[] { PieceOf(v) }, Host.FindAll<Rotator>().Where(r => r.Visibility == Visibility.Visible).Select(PieceOf)));
@@ -222,6 +238,14 @@ namespace PuzzlePlayer.Tests
                 Assert.Equal(2 * (v.Width - v.HorizontalOverlap), picture.Width, 6);
                 Assert.Equal(400, Canvas.GetLeft(picture) + picture.Width / 2, 6);
                 Assert.Equal(300, Canvas.GetTop(picture) + picture.Height / 2, 6);
+            });
+            // It stays on through the next deal until hidden.
+            Host.Invoke(() => { g.Table.Clear(); g.Table.NewGame(); g.Table.BeginCreatingPuzzle(g.Brush, 4, true, g.Table.ShowPuzzlePiece); });
+            Assert.True(Host.RunUntil(() => g.Count("Created") == 2));
+            Host.Invoke(() =>
+            {
+                var picture = TableCanvas(g.Table).Children.OfType<Rectangle>().Single();
+                Assert.Equal((Visibility.Visible, 0.3), (picture.Visibility, picture.Opacity));
                 g.Table.HideHint();
                 Assert.Equal(Visibility.Collapsed, picture.Visibility);
             });
