@@ -256,6 +256,18 @@ namespace PuzzlePlayer.Tests
         }
 
         [Fact]
+        public void SaveGame_BundledPuzzle_ResumedFromItsPackagedPicture()
+        {
+            MainPage.DeleteSavedGame();
+            Start("Count=2");
+            var saved = PiecesState();
+            Save();
+            Restart(MessageBoxResult.OK, "Count=2");
+            Assert.Equal(Places(saved), Places(PiecesState()));
+            MainPage.DeleteSavedGame();
+        }
+
+        [Fact]
         public void SaveGame_LocalPhoto_StoresThePictureAndResumesFromIt()
         {
             MainPage.DeleteSavedGame();

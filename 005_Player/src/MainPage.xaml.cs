@@ -998,9 +998,9 @@ namespace Player
 			Uri ImageUri = null;
             if (!String.IsNullOrEmpty(State.ImageUrl))
 			{
-				// A game that has an image URL downloads the picture again; creation continues in
-				// the callback, so nothing after this branch runs for it.
-				ImageUri = new Uri(State.ImageUrl);
+				// A game that has an image URL loads the picture again, a relative one from the
+				// package; creation continues in the callback, so nothing after this branch runs for it.
+				ImageUri = new Uri(State.ImageUrl, UriKind.RelativeOrAbsolute);
 				//Load the image then start the game
 				PuzzleLoader.DownloadPuzzle(ImageUri, State.Filename, (o) => BeginCreatingPuzzle(o, ImageUri, State.Filename, State.Count, State.ShowPreview, State.PuzzleId, PuzzleTable.ShowSavedPuzzlePiece));
                 return;
