@@ -999,7 +999,8 @@ namespace Player
             if (!String.IsNullOrEmpty(State.ImageUrl))
 			{
 				// A game that has an image URL loads the picture again, a relative one from the
-				// package; creation continues in the callback, so nothing after this branch runs for it.
+				// package; creation continues in the callback, so nothing after this branch runs
+				// for it.
 				ImageUri = new Uri(State.ImageUrl, UriKind.RelativeOrAbsolute);
 				//Load the image then start the game
 				PuzzleLoader.DownloadPuzzle(ImageUri, State.Filename, (o) => BeginCreatingPuzzle(o, ImageUri, State.Filename, State.Count, State.ShowPreview, State.PuzzleId, PuzzleTable.ShowSavedPuzzlePiece));
