@@ -140,7 +140,6 @@ namespace System.Windows.Controls
         internal FrameworkElement TemplateRoot;
         Dictionary<string, object> templateScope;
         object defaultStyleKey;
-        bool isEnabled = true;
 
         public ControlTemplate Template { get; set; }
         public Brush Background { get; set; }
@@ -148,15 +147,7 @@ namespace System.Windows.Controls
         public HorizontalAlignment HorizontalContentAlignment { get; set; }
         public VerticalAlignment VerticalContentAlignment { get; set; }
 
-        public bool IsEnabled
-        {
-            get => isEnabled;
-            set
-            {
-                if (isEnabled == value) return;
-                isEnabled = value;
-            }
-        }
+        public bool IsEnabled { get; set; } = true;
 
         /// <summary>A type here selects the default Style of that type in its assembly's themes/generic.xaml.</summary>
         protected object DefaultStyleKey
