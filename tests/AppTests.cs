@@ -260,6 +260,8 @@ namespace PuzzlePlayer.Tests
         {
             MainPage.DeleteSavedGame();
             Start("Count=2");
+            // The 4 by 3 pieces laid out in reverse, so no piece lies in place beside a neighbour to be joined on resume.
+            Host.Invoke(() => Visuals().ForEach(v => { Canvas.SetLeft(PieceOf(v), (3 - v.col) * 190); Canvas.SetTop(PieceOf(v), (2 - v.row) * 190); }));
             var saved = PiecesState();
             Save();
             Restart(MessageBoxResult.OK, "Count=2");

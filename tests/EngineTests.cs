@@ -310,10 +310,20 @@ namespace PuzzlePlayer.Tests
                 e.FinishWipe();
                 Assert.Equal(1, wiped);
                 Assert.Equal(0, e.Line.Opacity);
+                // Finished, a wipe is not finished again.
+                e.FinishWipe();
+                Assert.Equal(1, wiped);
                 return e;
             });
             Host.WaitIdle();
             Assert.Equal(1, wiped);
+            // The next wipe completes once, even when asked for twice.
+            Host.Invoke(() => entire.WipeLines());
+            Host.WaitIdle();
+            Assert.Equal(2, wiped);
+            Host.Invoke(() => { entire.WipeLines(); entire.WipeLines(); });
+            Host.WaitIdle();
+            Assert.Equal(3, wiped);
         }
 
         // ---- 4. Face picker ----
@@ -433,6 +443,16 @@ namespace PuzzlePlayer.Tests
             Assert.Equal((80.0, 60.0), (brush.Width, brush.Height));
             // The hidden Image left the tree.
             Assert.Equal(0, Host.Invoke(() => ((Panel)Application.Current.RootVisual).Children.Count));
+
+            // One loader, two downloads at once: both come back.
+            int called = 0;
+            Host.Invoke(() =>
+            {
+                var loader = new PuzzleBrushLoader();
+                loader.LoadPuzzleBrush(new Uri("http://puzzle-media.example/loader.png"), null, b => called++);
+                loader.LoadPuzzleBrush(new Uri("http://puzzle-media.example/loader.png"), null, b => called++);
+            });
+            Assert.True(Host.RunUntil(() => called == 2));
         }
 
         [Fact]
@@ -559,10 +579,11 @@ namespace PuzzlePlayer.Tests
             var piece = Host.Invoke(() =>
             {
                 var canvas = new Canvas();
-                root.Children.Add(canvas);
                 var p = PlacePieces(canvas, 1)[0];
                 p.Angle = 30;
+                // Selected before it has its template.
                 p.IsSelected = true;
+                root.Children.Add(canvas);
                 return p;
             });
             Host.WaitIdle();
@@ -604,6 +625,11 @@ namespace PuzzlePlayer.Tests
                 piece.StartRotation(new Point(100, 50));
                 piece.DoRotation(new Point(50, 100));
                 Assert.Equal(120, piece.Angle, 6);
+                // Grabbed left of the centre, the piece does not jump.
+                piece.Angle = 30;
+                piece.StartRotation(new Point(0, 40));
+                piece.DoRotation(new Point(0, 40));
+                Assert.Equal(30, piece.Angle, 6);
                 // A Rotate handler ends the drag with HideRotator.
                 piece.Rotate += (s, e) => e.HideRotator = true;
                 piece.DoRotation(new Point(0, 50));

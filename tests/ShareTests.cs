@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -265,6 +267,45 @@ namespace PuzzlePlayer.Tests
             Send(Invite(i => { i.ImageUri = new Uri("http://puzzle-media.example/stock.jpg"); i.Filename = "stock.jpg"; }));
             p = NewPuzzle(before + 1);
             Assert.Equal(("stock.jpg", 12, 5), (p.Source, p.Count, p.Id.Length));
+        }
+
+        /// <summary>Runs the action with the server out of reach.</summary>
+        static void Offline(Action action)
+        {
+            HttpClient.DefaultProxy = WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:1");
+            try { action(); }
+            finally { HttpClient.DefaultProxy = WebRequest.DefaultWebProxy = new WebProxy(TestEnv.Server.ProxyUri); }
+        }
+
+        [Fact]
+        public void Sharing_AFailedCallShowsTheErrorAndTakesTheProgressAway()
+        {
+            StartApp();
+            Host.Click(Host.Find<ButtonBase>("EmailThis"));
+            var email = Open<SendEmailDialog>();
+            Host.TypeText(In<TextBox>(email, "TextName"), "Ann");
+            Host.TypeText(In<TextBox>(email, "TextEmails"), "friend@mail.example");
+            int shown = Host.MessageBoxes.Count;
+            Offline(() =>
+            {
+                Host.Click(In<ButtonBase>(email, "ButtonSend"));
+                Assert.True(Host.RunUntil(() => Host.MessageBoxes.Count > shown));
+            });
+            Assert.StartsWith("Unable to send email.", Host.MessageBoxes.Last());
+            Assert.NotNull(Open<SendEmailDialog>());
+
+            // An upload, then a resend.
+            foreach (var invite in new[] { Invite(), Invite(i => i.PuzzleId = "abcde") })
+            {
+                shown = Host.MessageBoxes.Count;
+                Offline(() =>
+                {
+                    Send(invite);
+                    Assert.True(Host.RunUntil(() => Host.MessageBoxes.Count > shown));
+                });
+                Assert.Equal("Unable to send the puzzle. Please try again.", Host.MessageBoxes.Last());
+                Assert.Empty(Host.FindAll<ProgressPanel>());
+            }
         }
 
         [Fact]

@@ -183,6 +183,10 @@ namespace PuzzlePlayer.Tests
                 double r = deg * Math.PI / 180;
                 Host.TouchFrame((2, TouchAction.Move, new Point(a.X - 80 * Math.Cos(r), a.Y - 80 * Math.Sin(r))));
             }
+            // A third finger joins the turned piece; the first, moving on the spot, keeps the turn.
+            Host.TouchFrame((3, TouchAction.Down, Centre(v)));
+            Host.TouchFrame((1, TouchAction.Move, a));
+            Host.TouchFrame((3, TouchAction.Up, Centre(v)));
             Host.TouchFrame((1, TouchAction.Up, a), (2, TouchAction.Up, new Point(a.X - 80 * Math.Cos(80 * Math.PI / 180), a.Y - 80 * Math.Sin(80 * Math.PI / 180))));
             Assert.Equal(80, Host.Invoke(() => PieceOf(v).Angle), 6);
             // The touched piece is the selected one, the only one showing its turning handle.

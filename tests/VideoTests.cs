@@ -109,6 +109,8 @@ namespace PuzzlePlayer.Tests
             Start("http://videos.example/missing.ism/Manifest", "Manifest");
             Assert.True(Host.RunUntil(() => !Host.FindAll<ProgressPanel>().Any()));
             Assert.Empty(Host.FindAll<VisualPiece>());
+            // The failed loader left the page.
+            Assert.Empty(Host.FindAll<JallaRia.SSME>());
 
             Exception error = null;
             bool called = false;
@@ -122,14 +124,20 @@ namespace PuzzlePlayer.Tests
             Assert.False(called);
         }
 
-        [Fact]
-        public void YourPhoto_VideoFile_PreviewAndGoOnceOpened()
+        /// <summary>Your Photo, among the win choices once a video puzzle is auto-won.</summary>
+        static void YourPhoto()
         {
             Start("http://puzzle-media.example/clip.mp4", "clip.mp4");
             Assert.True(Host.RunUntil(() => Table?.IsPlaying == true));
             Host.Click(Host.Find<Button>("ButtonWin"));
             Assert.True(Host.RunUntil(() => Host.Find<UIElement>("WinChoices").Visibility == Visibility.Visible));
             Host.Click(Host.Find<Button>("ButtonCustom"));
+        }
+
+        [Fact]
+        public void YourPhoto_VideoFile_PreviewAndGoOnceOpened()
+        {
+            YourPhoto();
             Host.QueueOpenFile(Serve("mine.mp4", Mp4(300, 300)));
             Host.Click(Host.Find<Button>("ButtonLoadImage"));
             Assert.True(Host.RunUntil(() => Host.Find<Button>("ButtonGo").IsEnabled));
@@ -141,6 +149,24 @@ namespace PuzzlePlayer.Tests
             Assert.True(Host.RunUntil(() => Table.IsPlaying && Host.FindAll<VisualPiece>().Count() == 4));
             Assert.Equal(300, Host.Invoke(() => Shown().NaturalVideoWidth));
             Assert.Equal(100, Host.Invoke(() => Host.Find<Rectangle>("BoxImage").Height));
+        }
+
+        [Fact]
+        public void YourPhoto_SendWithAVideoFile_InviteOnceOpened_NoneWhenItFails()
+        {
+            YourPhoto();
+            int shown = Host.MessageBoxes.Count;
+            Host.QueueOpenFile(Serve("broken.mp4", new byte[100]));
+            Host.Click(Host.Find<Button>("ButtonSendToFriend"));
+            Assert.True(Host.RunUntil(() => Host.MessageBoxes.Count > shown));
+            Assert.Equal("The video cannot be opened. Please try opening a different file.", Host.MessageBoxes.Last());
+            Host.WaitIdle();
+            Assert.False(Host.Invoke(() => Host.Find<Button>("ButtonGo").IsEnabled));
+            Assert.Empty(Host.FindAll<Player.SendInvite>());
+
+            Host.QueueOpenFile(Serve("mine.mp4", Mp4(300, 300)));
+            Host.Click(Host.Find<Button>("ButtonSendToFriend"));
+            Assert.True(Host.RunUntil(() => Host.FindAll<Player.SendInvite>().Any()));
         }
 
         [Fact]

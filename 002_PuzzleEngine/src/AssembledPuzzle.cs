@@ -118,10 +118,10 @@ namespace PuzzleEngine
         /// <param name="newValue"></param>
         public virtual void SetSource(Uri newValue)
         {
-            // Each new Source replaces the loader, but an earlier load still calls FinishLoading
-            // when it completes.
-            this.loader = new PuzzleBrushLoader();
-            this.loader.LoadPuzzleBrush(newValue, null, new Action<IPuzzleBrush>(FinishLoading));
+            // Each new Source replaces the loader, and an earlier load that completes later is
+            // dropped.
+            PuzzleBrushLoader current = this.loader = new PuzzleBrushLoader();
+            this.loader.LoadPuzzleBrush(newValue, null, new Action<IPuzzleBrush>(brush => { if (this.loader == current) FinishLoading(brush); }));
         }
 
         private void FinishLoading(IPuzzleBrush puzzleBrush){

@@ -29,8 +29,9 @@ namespace PuzzleEngine
         {
             this.WipeInProgress = true;
             this.HideInProgress = true;
-            // The handler is removed when the storyboard completes, so calling WipeLines again
-            // before then attaches it twice.
+            // Removed first, so calling WipeLines again before the storyboard completes still
+            // leaves one handler.
+            this.HideLinesStoryboard.Completed -= new EventHandler(HideLinesStoryboard_Complete);
             this.HideLinesStoryboard.Completed += new EventHandler(HideLinesStoryboard_Complete);
             this.HideLinesStoryboard.Begin();
         }
@@ -64,6 +65,7 @@ namespace PuzzleEngine
             // Does nothing when no wipe is running.
             if (this.HideInProgress)
             {
+                this.HideInProgress = false;
                 this.HideLinesStoryboard.Stop();
                 // The second storyboard has to be started before SkipToFill can jump it to its end
                 // state.

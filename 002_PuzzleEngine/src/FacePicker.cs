@@ -42,9 +42,8 @@ namespace PuzzleEngine
                 if (wb != null)
                 {
                     FaceLight.Helper helper = new FaceLight.Helper();
-                    // First() is safe: without a detected face the library answers the bitmap's
-                    // centre.
-                    BestPoint = helper.FindFaceCoords(wb).First();
+                    // Without a detected face the centre of the brush is used.
+                    BestPoint = helper.FindFaceCoords(wb).DefaultIfEmpty(new Point(PuzzleBrush.Width / 2, PuzzleBrush.Height / 2)).First();
                 }
                 else
                 {
@@ -88,7 +87,7 @@ namespace PuzzleEngine
                 if (wb != null)
                 {
                     FaceLight.Helper helper = new FaceLight.Helper();
-                    BestPoint = helper.FindFaceCoords(wb).First();
+                    BestPoint = helper.FindFaceCoords(wb).DefaultIfEmpty(new Point(PuzzleBrush.Width / 2, PuzzleBrush.Height / 2)).First();
                 }
                 else
                 {

@@ -94,8 +94,9 @@ namespace PuzzleEngine
 
         protected virtual void me_SourceChanged(BitmapSource newValue)
         {
-            // Each new bitmap replaces the brush, and the setter rebuilds the puzzle.
-            PuzzleBrush = new ImagePuzzleBrush(newValue);
+            // Each new bitmap replaces the brush, and the setter rebuilds the puzzle; a cleared
+            // source clears the brush.
+            PuzzleBrush = newValue == null ? null : new ImagePuzzleBrush(newValue);
         }
         
         /// <summary>

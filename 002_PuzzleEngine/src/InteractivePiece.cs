@@ -31,6 +31,7 @@ namespace PuzzleEngine
             if (PendingSelect)
             {
                 SelectedInternal(PendingSelect);
+                RefreshRotationHandleVisibility();
             }
         }
         public event EventHandler<RotationEventArgs> Rotate;
@@ -109,8 +110,10 @@ namespace PuzzleEngine
             double MoveY = p.Y - (ActualHeight / 2);
             double AngleOffset = GetAngleInDegrees(Math.Atan((DragOffset.Y - (ActualHeight / 2)) / (DragOffset.X - (ActualWidth / 2))));
             double Angle = GetAngleInDegrees(Math.Atan(MoveY / MoveX));
-            // Atan only returns -90 to 90 degrees, so points left of the centre are moved into the
-            // other half of the circle by adding 180.
+            // Atan only returns -90 to 90 degrees, so points left of the centre, the grab point's
+            // as well as the pointer's, are moved into the other half of the circle by adding 180.
+            if (DragOffset.X - (ActualWidth / 2) < 0)
+                AngleOffset = AngleOffset + 180;
             if (MoveX < 0)
                 Angle = Angle + 180;
             // Subtracting the grab angle and adding StartAngle makes the turn relative to the grab

@@ -186,13 +186,14 @@ namespace PuzzleEngine
 
         WebClient PuzzleDownloader;
         /// <summary>
-        /// Handlers are removed first so this WebClient raises nothing further; the field is
+        /// Handlers are removed first so the WebClient that completed (the sender, which an
+        /// overlapping call may have replaced in the field) raises nothing further; the field is
         /// cleared only on success.
         /// </summary>
         private void PuzzleDownloader_OpenReadCompleted(object sender, OpenReadCompletedEventArgs e)
         {
-            PuzzleDownloader.OpenReadCompleted -= PuzzleDownloader_OpenReadCompleted;
-            PuzzleDownloader.DownloadProgressChanged -= PuzzleDownloader_DownloadProgressChanged;
+            ((WebClient)sender).OpenReadCompleted -= PuzzleDownloader_OpenReadCompleted;
+            ((WebClient)sender).DownloadProgressChanged -= PuzzleDownloader_DownloadProgressChanged;
             if (e.Error == null)
             {
                 PuzzleDownloader = null;
@@ -214,7 +215,7 @@ namespace PuzzleEngine
                 {
                     ImagePuzzleBrush brush = new ImagePuzzleBrush();
                     // Kept whole and seekable, as Silverlight's WebClient hands it over, so the original bytes can be read again.
-                    MemoryStream bytes = new MemoryStream(); e.Result.CopyTo(bytes); bytes.Position = 0;
+                    MemoryStream bytes = new MemoryStream(); using (Stream result = e.Result) result.CopyTo(bytes); bytes.Position = 0;
                     brush.OpenImage(bytes);
                     Action<IPuzzleBrush> Callback = (Action<IPuzzleBrush>)state[1];
                     FinishLoadingPuzzle(brush, Callback);
@@ -327,7 +328,8 @@ namespace PuzzleEngine
         private void VideoSource_MediaFailed(object sender, ExceptionRoutedEventArgs e)
         {
             Panel panel = (Panel)Application.Current.RootVisual;
-            panel.Children.Remove(VideoSource);
+            // The element added to the panel: the MediaElement itself, or the streaming loader.
+            panel.Children.Remove((UIElement)sender);
             if (FinishDownload != null)
                 FinishDownload(this, new FinishDownloadEventArgs(e.ErrorException));
             if (sender == VideoSource)

@@ -86,6 +86,7 @@ namespace PuzzleEngine
             if (PendingSelect)
             {
                 SelectedInternal(PendingSelect);
+                RefreshRotationHandleVisibility();
             }
         }
 
@@ -182,9 +183,13 @@ namespace PuzzleEngine
             // rather than snapping the grab point to 0 degrees.
             double angleFromImage = GetAngleInDegrees(Math.Atan(((double)DragOffset.Y - (double)this.ActualHeight / 2) / ((double)DragOffset.X - (double)this.ActualWidth / 2)));
             double angleFromPosition = GetAngleInDegrees(Math.Atan(adj / opp));
-            // Math.Atan only returns -90 to 90 degrees, so points left of the centre get 180 added
-            // to reach the other half-circle. For example, an offset of (-10, -10) gives atan(1) =
-            // 45, and adding 180 gives 225.
+            // Math.Atan only returns -90 to 90 degrees, so points left of the centre, the grab
+            // point as well as the pointer, get 180 added to reach the other half-circle. For
+            // example, an offset of (-10, -10) gives atan(1) = 45, and adding 180 gives 225.
+            if ((double)DragOffset.X - (double)this.ActualWidth / 2 < 0)
+            {
+                angleFromImage += 180;
+            }
             if (opp < 0)
             {
                 angleFromPosition += 180;

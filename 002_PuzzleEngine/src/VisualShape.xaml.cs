@@ -100,6 +100,8 @@ namespace PuzzleEngine
             // Expects at least one point and four segments. With fewer, indexing throws before the
             // clip is complete.
             this.ClipFigure.StartPoint = RenderInfo.Points[0];
+            // A repeated render replaces the outline instead of adding to it.
+            this.ClipFigure.Segments.Clear();
             this.ClipFigure.Segments.Add(RenderInfo.Segments[0]);
             this.ClipFigure.Segments.Add(RenderInfo.Segments[1]);
             this.ClipFigure.Segments.Add(RenderInfo.Segments[2]);

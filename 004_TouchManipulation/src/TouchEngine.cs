@@ -29,7 +29,7 @@ namespace TouchManipulation
         private Dictionary<UIElement, MovingObject> MovingObjects = new Dictionary<UIElement, MovingObject>();
         /// <summary>
         /// In diagnostic mode each finger takes one colour and gives it back when lifted. An eighth
-        /// simultaneous finger makes Dequeue throw InvalidOperationException on the empty queue.
+        /// simultaneous finger, with the queue empty, takes red as well.
         /// </summary>
         private Queue<Color> ColorStack = new Queue<Color>(new Color[]{
             Colors.Red, Colors.Blue, Colors.Green, Colors.Orange, Colors.Purple, Colors.Yellow,Colors.Black});
@@ -133,7 +133,7 @@ namespace TouchManipulation
                 switch (pt.Action)
                 {
                     case TouchAction.Down:
-                        Ellipse EllipseDevice = new Ellipse() { Stroke = new SolidColorBrush(ColorStack.Dequeue()), StrokeThickness = 2 };
+                        Ellipse EllipseDevice = new Ellipse() { Stroke = new SolidColorBrush(ColorStack.Count > 0 ? ColorStack.Dequeue() : Colors.Red), StrokeThickness = 2 };
 
                         Ellipse ElementDevice = EllipseDevice as Ellipse;
                         ElementDevice.Height = pt.Size.Height + Padding;
@@ -338,10 +338,16 @@ namespace TouchManipulation
                                             MovingObject MovingObject = MovingObjects[element];
 
                                             MovingObject.States.Add(State);
-                                            // The midpoint is rebuilt from scratch whenever a
-                                            // finger joins. OldAngle is then seeded for every
-                                            // finger, so the first Move after the join compares
-                                            // against the new OffsetAngle.
+                                            // The fingers already there are re-snapshotted against
+                                            // the element's current position and angle, and the
+                                            // midpoint is rebuilt from scratch whenever a finger
+                                            // joins. OldAngle is then seeded for every finger, so
+                                            // the first Move after the join compares against the
+                                            // new OffsetAngle.
+                                            foreach (MovementState MovingObjectStates in MovingObject.States)
+                                            {
+                                                RefreshState(MovingObjectStates);
+                                            }
                                             MovingObject.Midpoint = new MovementState() { Element = element };
                                             UpdateMidpoint(MovingObject);
 

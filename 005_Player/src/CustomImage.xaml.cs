@@ -123,10 +123,17 @@ namespace Player {
         }
 
         /// <summary>
-        /// Unhooks itself so a reused brush cannot raise the load event twice.
+        /// Unhooks itself so a reused brush cannot raise the load event twice. A video that fails
+        /// to open gives back the earlier brush, as a failed image does, and cancels a deferred send.
         /// </summary>
         private void VideoPuzzleBrush_OpenVideoCompleted(object sender, AsyncCompletedEventArgs e) {
             (sender as VideoPuzzleBrush).OpenVideoCompleted -= new AsyncCompletedEventHandler(VideoPuzzleBrush_OpenVideoCompleted);
+            if (e.Error != null) {
+                _PuzzleBrush = CustomPuzzle.PuzzleBrush;
+                SendInviteAfterLoad = false;
+                System.Windows.MessageBox.Show("The video cannot be opened. Please try opening a different file.", "JallaRia", MessageBoxButton.OK);
+                return;
+            }
             CustomPuzzle.PuzzleBrush = _PuzzleBrush;
             if (ImageLoaded != null) {
                 ImageLoaded(this, EventArgs.Empty);
@@ -151,12 +158,13 @@ namespace Player {
 
         /// <summary>
         /// With nothing loaded, it asks for a file first and flags the send to happen after
-        /// loading; the flag is cleared if the load fails or is cancelled.
+        /// loading; the flag is cleared if the load fails or is cancelled, and kept while a video
+        /// is still opening.
         /// </summary>
         private void ButtonSendToFriend_Click(object sender, RoutedEventArgs e) {
             if (!IsImageLoaded) {
                 SendInviteAfterLoad = true;
-                if (!LoadImage()) {
+                if (!LoadImage() && !IsImageLoaded) {
                     SendInviteAfterLoad = false;
                     return;
                 }

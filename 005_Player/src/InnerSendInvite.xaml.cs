@@ -285,7 +285,16 @@ namespace Player
         private void ReadCallback(IAsyncResult asynchronousResult)
         {
             HttpWebRequest _HttpWebRequest = (HttpWebRequest)asynchronousResult.AsyncState;
-            HttpWebResponse _HttpWebResponse = (HttpWebResponse)_HttpWebRequest.EndGetResponse(asynchronousResult);
+            HttpWebResponse _HttpWebResponse;
+            try
+            {
+                _HttpWebResponse = (HttpWebResponse)_HttpWebRequest.EndGetResponse(asynchronousResult);
+            }
+            catch (WebException)
+            {
+                this.Dispatcher.BeginInvoke(new Action(FailPuzzleReady));
+                return;
+            }
 
             string PuzzleID;
             using (StreamReader httpWebStreamReader = new StreamReader(_HttpWebResponse.GetResponseStream()))
@@ -299,14 +308,28 @@ namespace Player
 
         void Service_ReSendPuzzleCompleted(object sender, ReSendPuzzleCompletedEventArgs e)
         {
-            // e.Result is passed on even if the call failed; reading it then throws on the UI
-            // thread.
+            // A failed call has no result to read.
+            if (e.Error != null) { FailPuzzleReady(); return; }
             FinishPuzzleReady (e.Result);
         }
 
         void Service_RememberPuzzleCompleted(object sender, SendStockPuzzleCompletedEventArgs e)
         {
+            if (e.Error != null) { FailPuzzleReady(); return; }
             FinishPuzzleReady(e.Result);
+        }
+
+        /// <summary>
+        /// End point of a send that failed: the upload is not reused, the progress panel is cleared
+        /// and the user is told, so the invite stays open to try again.
+        /// </summary>
+        private void FailPuzzleReady()
+        {
+            CachedImageStream = null;
+            Grid rootVisual = (Grid)Application.Current.RootVisual;
+            rootVisual.Children.Remove(ProgressPanel);
+            ProgressPanel = null;
+            System.Windows.MessageBox.Show("Unable to send the puzzle. Please try again.", "JallaRia", MessageBoxButton.OK);
         }
 
         /// <summary>

@@ -407,8 +407,9 @@ namespace Player
 				this.solveTime = DateTime.Now.Subtract(StartTime);  //We can tell they just won!
 
                 VisualStateManager.GoToState(this, "Finished", true);
-                // The timer is only detached and dropped here, so a new one is created every time
-                // play starts.
+                // The timer is only stopped, detached and dropped here, so a new one is created
+                // every time play starts.
+                this.Timer.Stop();
                 this.Timer.Tick -= new EventHandler(Timer_Tick);
                 this.Timer = null;
 				// Puzzles with 12 or more pieces get the big win sound. Stop before Play restarts
@@ -609,9 +610,9 @@ namespace Player
 			do
 			{
 			    // Previously played images are skipped, but only after at least one image was
-			    // played. Once every stock puzzle has been played this loop never ends.
+			    // played, and only while some stock puzzle has not been played.
 			    puzzle = PuzzleList.ElementAt(random.Next(0, PuzzleList.Count()));
-			} while (ImageUri != null && PlayedPuzzles.Contains(puzzle.ImageUrl));
+			} while (ImageUri != null && PlayedPuzzles.Contains(puzzle.ImageUrl) && PuzzleList.Any(p => !PlayedPuzzles.Contains(p.ImageUrl)));
 			
 			if(WinChoices != null)
 			{
@@ -945,10 +946,11 @@ namespace Player
 		}
 		void bgSaver_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
 		{
-			// The worker is created anew on every save, so its handlers are detached here and the
-			// field is cleared for the next save.
-			bgSaver.DoWork -= new System.ComponentModel.DoWorkEventHandler(bgSaver_DoWork);
-			bgSaver.RunWorkerCompleted -= new System.ComponentModel.RunWorkerCompletedEventHandler(bgSaver_RunWorkerCompleted);
+			// The worker is created anew on every save, so the handlers of the one that finished
+			// (a later save may have replaced it in the field) are detached here and the field is
+			// cleared for the next save.
+			((System.ComponentModel.BackgroundWorker)sender).DoWork -= new System.ComponentModel.DoWorkEventHandler(bgSaver_DoWork);
+			((System.ComponentModel.BackgroundWorker)sender).RunWorkerCompleted -= new System.ComponentModel.RunWorkerCompletedEventHandler(bgSaver_RunWorkerCompleted);
 			bgSaver = null;
 			if((bool)e.Result)
 			{

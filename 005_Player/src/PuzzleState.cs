@@ -117,17 +117,19 @@ namespace Player
 
         /// <summary>
         /// Reads PieceState children until the next node is not a start element, which is the
-        /// closing Pieces tag. An empty Pieces element gives an empty list.
+        /// closing Pieces tag. An empty Pieces element, self-closing as the writer makes it, gives
+        /// an empty list.
         /// </summary>
         static public List<PieceState> GetPieces(XmlReader XmlReader)
         {
+            bool empty = XmlReader.IsStartElement("Pieces") && XmlReader.IsEmptyElement;
             XmlReader.ReadStartElement("Pieces");
             List<PieceState> lps = new List<PieceState>();
             while (XmlReader.IsStartElement())
             {
                 lps.Add(GetPieceState(XmlReader));
             }
-            XmlReader.ReadEndElement();
+            if (!empty) XmlReader.ReadEndElement();
             return lps;
         } 
 

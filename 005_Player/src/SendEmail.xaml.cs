@@ -41,7 +41,7 @@ namespace Player
 
         /// <summary>
         /// Always removes the progress panel first. On success Close is raised; on a false result
-        /// the dialog stays open so the user can correct the addresses.
+        /// or a failed call the dialog stays open so the user can correct the addresses or retry.
         /// </summary>
         private void Service_EmailPuzzleCompleted(object sender, EmailPuzzleCompletedEventArgs e)
         {
@@ -49,7 +49,7 @@ namespace Player
             content.Children.Remove(ProgressPanel);
             ProgressPanel = null;
 
-            if (e.Result) 
+            if (e.Error == null && e.Result) 
             {
                 if (Close != null) {
                     Close(this, EventArgs.Empty);

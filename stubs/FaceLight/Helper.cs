@@ -12,7 +12,7 @@ namespace FaceLight
     {
         /// <summary>
         /// Centres of the skin-coloured regions of the bitmap, largest first, in bitmap
-        /// coordinates; the bitmap's centre when no region is found.
+        /// coordinates; none when no region is found.
         /// </summary>
         public IEnumerable<Point> FindFaceCoords(WriteableBitmap bitmap)
         {
@@ -52,8 +52,6 @@ namespace FaceLight
                     regions.Add((size, new Point(sumX / (double)size, sumY / (double)size)));
             }
 
-            if (regions.Count == 0)
-                return new[] { new Point(width / 2.0, height / 2.0) };
             return regions.OrderByDescending(r => r.size).Select(r => r.centre).ToList();
         }
 

@@ -39,7 +39,10 @@ namespace EmbeddedPlayer
         /// </summary>
         public static PuzzleConfig Load(Uri ConfigUrl)
         {
-            return Load(XmlReader.Create(ConfigUrl.OriginalString));
+            using (XmlReader reader = XmlReader.Create(ConfigUrl.OriginalString))
+            {
+                return Load(reader);
+            }
         }
 
         public static PuzzleConfig Load(XmlReader reader)
