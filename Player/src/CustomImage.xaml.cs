@@ -183,8 +183,8 @@ namespace Player {
             SendInvite.SharePuzzle += new EventHandler<InnerSendInvite.PuzzleReadyEventArgs>(SendInvite_SharePuzzle);
             // Dialogs are shown by adding them to the root Grid; this assumes the root visual is a
             // Grid.
-            var layoot = (Grid)Application.Current.RootVisual;
-            layoot.Children.Add(SendInvite);
+            var rootVisual = (Grid)Application.Current.RootVisual;
+            rootVisual.Children.Add(SendInvite);
         }
         bool SendInviteAfterLoad = false;
         SendInvite SendInvite;
@@ -202,8 +202,8 @@ namespace Player {
             SendInvite.SharePuzzle -= new EventHandler<InnerSendInvite.PuzzleReadyEventArgs>(SendInvite_SharePuzzle);
             SendInvite.Close -= new EventHandler(SendInvite_Close);
 
-            var layoot = (Grid)Application.Current.RootVisual;
-            layoot.Children.Remove(SendInvite);
+            var rootVisual = (Grid)Application.Current.RootVisual;
+            rootVisual.Children.Remove(SendInvite);
             // Dropping the reference lets the next send build a fresh invite.
             SendInvite = null;
         }

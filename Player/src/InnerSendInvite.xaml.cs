@@ -177,7 +177,7 @@ namespace Player
             else if (ImageUri != null)
             {
                 Service = new PuzzleStoreClient();
-                Service.SendStockPuzzleCompleted += new EventHandler<SendStockPuzzleCompletedEventArgs>(Service_RememberPuzzleCompleted);
+                Service.SendStockPuzzleCompleted += new EventHandler<SendStockPuzzleCompletedEventArgs>(Service_SendStockPuzzleCompleted);
                 Service.SendStockPuzzleAsync(Filename, TotalPieces, !HidePreview.IsChecked.Value);
             }
             else
@@ -267,9 +267,9 @@ namespace Player
 
         private void WriteCallback(IAsyncResult asynchronousResult)
         {
-            object[] vs = (object[])asynchronousResult.AsyncState;
-            HttpWebRequest _HttpWebRequest = (HttpWebRequest)vs[0];
-            byte[] content = (byte[])vs[1];
+            object[] state = (object[])asynchronousResult.AsyncState;
+            HttpWebRequest _HttpWebRequest = (HttpWebRequest)state[0];
+            byte[] content = (byte[])state[1];
             // Runs on a background thread. It writes the whole body and closes the stream before
             // asking for the response, since the request is only sent once the stream is closed.
             Stream postStream = _HttpWebRequest.EndGetRequestStream(asynchronousResult);
@@ -313,7 +313,7 @@ namespace Player
             FinishPuzzleReady (e.Result);
         }
 
-        void Service_RememberPuzzleCompleted(object sender, SendStockPuzzleCompletedEventArgs e)
+        void Service_SendStockPuzzleCompleted(object sender, SendStockPuzzleCompletedEventArgs e)
         {
             if (e.Error != null) { FailPuzzleReady(); return; }
             FinishPuzzleReady(e.Result);

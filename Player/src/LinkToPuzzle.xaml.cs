@@ -10,13 +10,13 @@ namespace Player {
         }
 
         /// <summary>
-        /// The second argument is passed as the image source of the embed code, so it must be a
-        /// preview image URL. Url must be absolute or the Uri constructor throws.
+        /// PreviewUrl is the image source of the embed code. Url must be absolute or the Uri
+        /// constructor throws.
         /// </summary>
-        public void Init(string Url, string PuzzleId) {
+        public void Init(string Url, string PreviewUrl) {
             TextUrl.Text = Url;
             LinkUrl.NavigateUri = new Uri(Url);
-            TextHtml.Text = GetHtml(Url, PuzzleId);
+            TextHtml.Text = GetHtml(Url, PreviewUrl);
         }
 
         /// <summary>

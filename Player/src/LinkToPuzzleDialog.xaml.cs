@@ -8,11 +8,11 @@ namespace Player
     public partial class LinkToPuzzleDialog : UserControl
     {
         /// <summary>
-        /// Passes the URL and puzzle id straight on to the embedded LinkToPuzzle control.
+        /// Passes the URL and preview URL straight on to the embedded LinkToPuzzle control.
         /// </summary>
-        public void Init (string Url, string PuzzleId)
+        public void Init (string Url, string PreviewUrl)
         {
-            LinkToPuzzle.Init(Url, PuzzleId);
+            LinkToPuzzle.Init(Url, PreviewUrl);
         }
 
         public LinkToPuzzleDialog()

@@ -183,21 +183,21 @@ namespace Player
 			if(!this.SharePackage.IsReadyToShare())
 			{
 				this.SharePackage.PuzzleReady += new System.EventHandler(TweetThis_Ready);
-				this.SharePackage.PuzzleNotReady += new System.EventHandler(TweetThiss_NotReady);
+				this.SharePackage.PuzzleNotReady += new System.EventHandler(TweetThis_NotReady);
 				this.SharePackage.ReadyPuzzleAsync(PuzzleBrush, Count, Filename);
 			}			
 		}
 		
-		void TweetThiss_NotReady(object sender, System.EventArgs e)
+		void TweetThis_NotReady(object sender, System.EventArgs e)
 		{
 			this.SharePackage.PuzzleReady -= new System.EventHandler(TweetThis_Ready);
-			this.SharePackage.PuzzleNotReady -= new System.EventHandler(TweetThiss_NotReady);
+			this.SharePackage.PuzzleNotReady -= new System.EventHandler(TweetThis_NotReady);
 		}
 		
 		void TweetThis_Ready(object sender, System.EventArgs e)
 		{
 			this.SharePackage.PuzzleReady -= new System.EventHandler(TweetThis_Ready);
-			this.SharePackage.PuzzleNotReady -= new System.EventHandler(TweetThiss_NotReady);	
+			this.SharePackage.PuzzleNotReady -= new System.EventHandler(TweetThis_NotReady);	
 		
 			UpdateShareUrls();
 			
@@ -465,7 +465,7 @@ namespace Player
 		{
 			// SingleOrDefault throws when two groups share the name, and a missing group ends in a
 			// null dereference, so groupName must match exactly one group.
-			VisualState match = VisualStateManager.GetVisualStateGroups(parent).Cast<VisualStateGroup>().Where(group => group.Name == groupName).Cast<VisualStateGroup>().SingleOrDefault().States.Cast<VisualState>().Where(state => state.Name == stateName).SingleOrDefault();
+			VisualState match = VisualStateManager.GetVisualStateGroups(parent).Cast<VisualStateGroup>().Where(group => group.Name == groupName).SingleOrDefault().States.Cast<VisualState>().Where(state => state.Name == stateName).SingleOrDefault();
             return (match != null) ? match.Storyboard : null;
 		}
 		

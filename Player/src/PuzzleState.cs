@@ -37,7 +37,7 @@ namespace Player
                 // ImageUrl is written only when set, so Load has to treat it as optional.
                 if (this.ImageUrl != null)
                 {
-                    writer.WriteElementString("ImageUrl", this.ImageUrl.ToString());
+                    writer.WriteElementString("ImageUrl", this.ImageUrl);
                 }
                 writer.WriteStartElement("ShowPreview");
                 writer.WriteValue(ShowPreview);

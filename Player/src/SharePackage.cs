@@ -66,8 +66,8 @@ namespace Player {
             SharePuzzle.Filename = Filename;
             SharePuzzle.TotalPieces = Count;
             SharePuzzle.PuzzleId = _PuzzleId;
-            var layoot = (Grid)Application.Current.RootVisual;
-            layoot.Children.Add(SharePuzzle);
+            var rootVisual = (Grid)Application.Current.RootVisual;
+            rootVisual.Children.Add(SharePuzzle);
             // Provisional count; it is replaced by the count the dialog reports when ready.
             _Count = Count;
         }
@@ -77,8 +77,8 @@ namespace Player {
         /// package.
         /// </summary>
         private void SharePuzzle_PuzzleReady(object sender, InnerSendInvite.PuzzleReadyEventArgs e) {
-            var layoot = (Grid)Application.Current.RootVisual;
-            layoot.Children.Remove(SharePuzzle);
+            var rootVisual = (Grid)Application.Current.RootVisual;
+            rootVisual.Children.Remove(SharePuzzle);
             SharePuzzle.PuzzleReady -= new EventHandler<InnerSendInvite.PuzzleReadyEventArgs>(SharePuzzle_PuzzleReady);
             SharePuzzle.Close -= new EventHandler(SharePuzzle_Close);
             SharePuzzle = null;
@@ -97,8 +97,8 @@ namespace Player {
         /// Closing without a finished puzzle reports PuzzleNotReady instead.
         /// </summary>
         private void SharePuzzle_Close(object sender, EventArgs e) {
-            var layoot = (Grid)Application.Current.RootVisual;
-            layoot.Children.Remove(SharePuzzle);
+            var rootVisual = (Grid)Application.Current.RootVisual;
+            rootVisual.Children.Remove(SharePuzzle);
             SharePuzzle.PuzzleReady -= new EventHandler<InnerSendInvite.PuzzleReadyEventArgs>(SharePuzzle_PuzzleReady);
             SharePuzzle.Close -= new EventHandler(SharePuzzle_Close);
             SharePuzzle = null;
@@ -147,8 +147,8 @@ namespace Player {
             sharePuzzleDialog.FacebookUrl = GetFacebookUrl();
             sharePuzzleDialog.TweetUrl = GetTwitterUrl();
             sharePuzzleDialog.PreviewUrl = new Uri(PuzzleUrl);
-            var layoot = (Grid)Application.Current.RootVisual;
-            layoot.Children.Add(sharePuzzleDialog);
+            var rootVisual = (Grid)Application.Current.RootVisual;
+            rootVisual.Children.Add(sharePuzzleDialog);
         }
 
         private void SharePuzzleDialog_Twitter(object sender, RoutedEventArgs e) {
@@ -161,13 +161,11 @@ namespace Player {
 
         private void SharePuzzle_Email(object sender, RoutedEventArgs e) {
             Tracker.Current.Track("ShareOptions", "Email", "");
-            var parent = (InnerSharePuzzle)sender;
             EmailThisGo();
         }
 
         private void SharePuzzleDialog_Email(object sender, RoutedEventArgs e) {
             Tracker.Current.Track("ShareOptions", "Email", "");
-            var parent = (SharePuzzleDialog)sender;
             EmailThisGo();
         }
         
@@ -181,16 +179,16 @@ namespace Player {
             sendEmailDialog.Count = _Count;
             sendEmailDialog.HidePreview = _HidePreview;
             sendEmailDialog.Close += new EventHandler(EmailDialog_Close);
-            var layoot = (Grid)Application.Current.RootVisual;
-            layoot.Children.Add(sendEmailDialog);
+            var rootVisual = (Grid)Application.Current.RootVisual;
+            rootVisual.Children.Add(sendEmailDialog);
         }
 
         private void EmailDialog_Close(object sender, 
                                        EventArgs e) {
             var emailDialog = (SendEmailDialog)sender;
             emailDialog.Close -= new EventHandler(EmailDialog_Close);
-            var layoot = (Grid)Application.Current.RootVisual;
-            layoot.Children.Remove(emailDialog);
+            var rootVisual = (Grid)Application.Current.RootVisual;
+            rootVisual.Children.Remove(emailDialog);
         }
 
         /// <summary>
@@ -200,33 +198,31 @@ namespace Player {
             LinkToPuzzleDialog linkToPuzzleDialog = new LinkToPuzzleDialog();
             linkToPuzzleDialog.Init(PuzzleUrl, GetPreviewUrl());
             linkToPuzzleDialog.Close += new EventHandler(LinkDialog_Close);
-            var layoot = (Grid)Application.Current.RootVisual;
-            layoot.Children.Add(linkToPuzzleDialog);
+            var rootVisual = (Grid)Application.Current.RootVisual;
+            rootVisual.Children.Add(linkToPuzzleDialog);
         }
         private void LinkDialog_Close(object sender,
                                       EventArgs e) {
             var linkToPuzzleDialog = (LinkToPuzzleDialog)sender;
             linkToPuzzleDialog.Close -= new EventHandler(LinkDialog_Close);
-            var layoot = (Grid)Application.Current.RootVisual;
-            layoot.Children.Remove(linkToPuzzleDialog);
+            var rootVisual = (Grid)Application.Current.RootVisual;
+            rootVisual.Children.Remove(linkToPuzzleDialog);
         }
 
         private void SharePuzzle_Link(object sender, RoutedEventArgs e) {
             Tracker.Current.Track("ShareOptions", "Link", "");
-            var parent = (InnerSharePuzzle)sender;
             LinkThisGo();
         }
 
         private void SharePuzzleDialog_Link(object sender, RoutedEventArgs e) {
             Tracker.Current.Track("ShareOptions", "Link", "");
-            var parent = (SharePuzzleDialog)sender;
             LinkThisGo();
         }
 
         private void SharePuzzleDialog_Close(object sender, System.EventArgs e) {
             SharePuzzleDialog sharePuzzleDialog = (SharePuzzleDialog)sender;
-            var layoot = (Grid)Application.Current.RootVisual;
-            layoot.Children.Remove(sharePuzzleDialog);
+            var rootVisual = (Grid)Application.Current.RootVisual;
+            rootVisual.Children.Remove(sharePuzzleDialog);
             sharePuzzleDialog.Facebook -= new RoutedEventHandler(SharePuzzleDialog_Facebook);
             sharePuzzleDialog.Twitter -= new RoutedEventHandler(SharePuzzleDialog_Twitter);
             sharePuzzleDialog.Email -= new RoutedEventHandler(SharePuzzleDialog_Email);
