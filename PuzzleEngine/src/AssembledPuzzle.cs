@@ -196,7 +196,7 @@ namespace PuzzleEngine
                     Pieces = new List<InteractivePieceBase>();
                     // Z-index counts down from TotalPieces, so earlier pieces sit above later
                     // ones.
-                    int tempInt = PuzzleFactory.TotalPieces;
+                    int zIndex = PuzzleFactory.TotalPieces;
                     // The factory returns null once every piece has been created, which ends the
                     // loop.
                     while(true){
@@ -208,13 +208,13 @@ namespace PuzzleEngine
                         Pieces.Add(tempPiece);
                 
                         canvas.Children.Add(tempPiece);
-                        Canvas.SetZIndex(tempPiece, tempInt);
+                        Canvas.SetZIndex(tempPiece, zIndex);
                 
                         CreatePiece(tempPiece);
                         //position the piece
-                        PositionPiece(tempPiece, tempInt);
+                        PositionPiece(tempPiece, zIndex);
                 
-                        tempInt--;
+                        zIndex--;
                     }
                 
                     drawn = true;

@@ -167,9 +167,7 @@ namespace PuzzleEngine
             PuzzleFactory.InitPuzzleForSinglePiece(null, 0.25);
 
             // The piece is picked by the given point, which is in brush coordinates.
-            InteractivePieceBase returnValue = PuzzleFactory.GetPiece(position, false);
-
-            return returnValue;
+            return PuzzleFactory.GetPiece(position, false);
         }
 
         /// <summary>

@@ -124,10 +124,10 @@ namespace PuzzleEngine
                 double NormalPuzzleWidth = !NotWide ? ActualWidth : ActualHeight * PotentialAspectRatio;
                 
                 //this is the height of each piece without overlap
-                double NormalPieceWidth = NormalPuzzleHeight/PuzzleFactory.VerticalCount;
-                double PieceVerticalOverlap = NormalPieceWidth * PuzzleFactory.Overlap;
+                double NormalPieceHeight = NormalPuzzleHeight/PuzzleFactory.VerticalCount;
+                double PieceVerticalOverlap = NormalPieceHeight * PuzzleFactory.Overlap;
 
-                double FakePieceHeight = NormalPieceWidth + (NormalPieceWidth * PuzzleFactory.Overlap);
+                double FakePieceHeight = NormalPieceHeight + (NormalPieceHeight * PuzzleFactory.Overlap);
                 PuzzleFactory.PieceHeight = FakePieceHeight;
 
                 //this is the relative height of each piece compared to the width of each piece, and incorporates the excess width needed to allow for piece overlap

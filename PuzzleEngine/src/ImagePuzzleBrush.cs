@@ -146,12 +146,12 @@ namespace PuzzleEngine
         {
             int fullWidth = Source.PixelWidth, fullHeight = Source.PixelHeight;
             var newImage = new WriteableBitmap(Width, Height);
-            for (int O = 0; O <= Height - 1; O++)
+            for (int row = 0; row <= Height - 1; row++)
             {
-                var y = O + YOffset;
+                var y = row + YOffset;
                 if (y >= 0 && y < fullHeight)
                 {
-                    var BaseOffset = O * (Width);
+                    var BaseOffset = row * (Width);
                     int XStart, TotalWidth;
                     if (XOffset < 0)
                     {

@@ -199,11 +199,10 @@ namespace PuzzleEngine
                 PuzzleDownloader = null;
                 object[] state = e.UserState as object[];
 
-                // The variable holds the extension, not the name; it decides between a video and
-                // an image brush.
-                string Filename = Path.GetExtension((string)state[0]).ToLower();
+                // The extension decides between a video and an image brush.
+                string ext = Path.GetExtension((string)state[0]).ToLower();
 
-                if (IsStaticVideo(Filename) || IsSmoothStreamingVideo(Filename))
+                if (IsStaticVideo(ext) || IsSmoothStreamingVideo(ext))
                 {
                     VideoPuzzleBrush brush = new VideoPuzzleBrush();
                     brush.OpenVideoCompleted += VideoPuzzleBrush_OpenVideoCompleted;
@@ -217,8 +216,7 @@ namespace PuzzleEngine
                     // Kept whole and seekable, as Silverlight's WebClient hands it over, so the original bytes can be read again.
                     MemoryStream bytes = new MemoryStream(); using (Stream result = e.Result) result.CopyTo(bytes); bytes.Position = 0;
                     brush.OpenImage(bytes);
-                    Action<IPuzzleBrush> Callback = (Action<IPuzzleBrush>)state[1];
-                    FinishLoadingPuzzle(brush, Callback);
+                    FinishLoadingPuzzle(brush, (Action<IPuzzleBrush>)state[1]);
                 }
 
             }

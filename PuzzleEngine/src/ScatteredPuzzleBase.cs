@@ -175,13 +175,13 @@ namespace PuzzleEngine
             };
 
 
-            var HeightRatioActual = ActualWidth / ActualHeight;
+            var BoardAspectRatio = ActualWidth / ActualHeight;
             // The puzzle fits the board's limiting side: on a board wider than the image, the
             // height decides the size, otherwise the width.
-            var BoardRatio = HeightRatioActual > ImageRatio;
+            var NotWide = BoardAspectRatio > ImageRatio;
 
-           PuzzleHeight =  BoardRatio  ?  ActualHeight : ActualWidth / ImageRatio;
-           PuzzleWidth = !BoardRatio  ? ActualWidth :  ActualHeight * ImageRatio;
+           PuzzleHeight =  NotWide  ?  ActualHeight : ActualWidth / ImageRatio;
+           PuzzleWidth = !NotWide  ? ActualWidth :  ActualHeight * ImageRatio;
 
             // The puzzle takes 65% of the fitted size, which leaves room around it.
             PuzzleHeight = PuzzleHeight * 0.65;

@@ -176,21 +176,21 @@ namespace PuzzleEngine
         {
             // p is relative to the piece, so subtracting half the size gives the offset from the
             // centre.
-            double opp = p.X - (double)this.ActualWidth / 2;
-            double adj = p.Y - (double)this.ActualHeight / 2;
+            double moveX = p.X - this.ActualWidth / 2;
+            double moveY = p.Y - this.ActualHeight / 2;
             // Angle of the point where the handle was first grabbed, measured from the piece
             // centre. Subtracting it later makes the piece turn by how far the pointer has moved,
             // rather than snapping the grab point to 0 degrees.
-            double angleFromImage = GetAngleInDegrees(Math.Atan(((double)DragOffset.Y - (double)this.ActualHeight / 2) / ((double)DragOffset.X - (double)this.ActualWidth / 2)));
-            double angleFromPosition = GetAngleInDegrees(Math.Atan(adj / opp));
+            double angleFromImage = GetAngleInDegrees(Math.Atan((DragOffset.Y - this.ActualHeight / 2) / (DragOffset.X - this.ActualWidth / 2)));
+            double angleFromPosition = GetAngleInDegrees(Math.Atan(moveY / moveX));
             // Math.Atan only returns -90 to 90 degrees, so points left of the centre, the grab
             // point as well as the pointer, get 180 added to reach the other half-circle. For
             // example, an offset of (-10, -10) gives atan(1) = 45, and adding 180 gives 225.
-            if ((double)DragOffset.X - (double)this.ActualWidth / 2 < 0)
+            if (DragOffset.X - this.ActualWidth / 2 < 0)
             {
                 angleFromImage += 180;
             }
-            if (opp < 0)
+            if (moveX < 0)
             {
                 angleFromPosition += 180;
             }

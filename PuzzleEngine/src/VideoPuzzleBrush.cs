@@ -46,29 +46,29 @@ namespace PuzzleEngine
         {
             add
             {
-                AsyncCompletedEventHandler handler2;
-                AsyncCompletedEventHandler openVideoCompleted = this.openVideoCompleted;
+                AsyncCompletedEventHandler original;
+                AsyncCompletedEventHandler current = this.openVideoCompleted;
                 do
                 {
-                    handler2 = openVideoCompleted;
-                    AsyncCompletedEventHandler handler3 = (AsyncCompletedEventHandler)Delegate.Combine(handler2, value);
+                    original = current;
+                    AsyncCompletedEventHandler combined = (AsyncCompletedEventHandler)Delegate.Combine(original, value);
                     // Lock-free add: retry the swap whenever another thread changed the field
                     // between the read and the CompareExchange, so no handler is lost.
-                    openVideoCompleted = Interlocked.CompareExchange<AsyncCompletedEventHandler>(ref this.openVideoCompleted, handler3, handler2);
+                    current = Interlocked.CompareExchange<AsyncCompletedEventHandler>(ref this.openVideoCompleted, combined, original);
                 }
-                while (openVideoCompleted != handler2);
+                while (current != original);
             }
             remove
             {
-                AsyncCompletedEventHandler handler2;
-                AsyncCompletedEventHandler openVideoCompleted = this.openVideoCompleted;
+                AsyncCompletedEventHandler original;
+                AsyncCompletedEventHandler current = this.openVideoCompleted;
                 do
                 {
-                    handler2 = openVideoCompleted;
-                    AsyncCompletedEventHandler handler3 = (AsyncCompletedEventHandler)Delegate.Remove(handler2, value);
-                    openVideoCompleted = Interlocked.CompareExchange<AsyncCompletedEventHandler>(ref this.openVideoCompleted, handler3, handler2);
+                    original = current;
+                    AsyncCompletedEventHandler remaining = (AsyncCompletedEventHandler)Delegate.Remove(original, value);
+                    current = Interlocked.CompareExchange<AsyncCompletedEventHandler>(ref this.openVideoCompleted, remaining, original);
                 }
-                while (openVideoCompleted != handler2);
+                while (current != original);
             }
         }
 
@@ -148,11 +148,11 @@ namespace PuzzleEngine
 
         public CroppedBrush GetBrush(int offsetX, int offsetY, int width, int height)
         {
-            CroppedBrush brush2 = new CroppedBrush();
+            CroppedBrush cropped = new CroppedBrush();
             // The cast holds because GetBrush always returns a VideoBrush, which is a TileBrush.
-            brush2.Brush = (TileBrush)GetBrush();
-            brush2.NeedsTransform = true;
-            return brush2;
+            cropped.Brush = (TileBrush)GetBrush();
+            cropped.NeedsTransform = true;
+            return cropped;
         }
 
         double IPuzzleBrush.Width
