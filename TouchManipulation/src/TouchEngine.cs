@@ -133,9 +133,7 @@ namespace TouchManipulation
                 switch (pt.Action)
                 {
                     case TouchAction.Down:
-                        Ellipse EllipseDevice = new Ellipse() { Stroke = new SolidColorBrush(ColorStack.Count > 0 ? ColorStack.Dequeue() : Colors.Red), StrokeThickness = 2 };
-
-                        Ellipse ElementDevice = EllipseDevice as Ellipse;
+                        Ellipse ElementDevice = new Ellipse() { Stroke = new SolidColorBrush(ColorStack.Count > 0 ? ColorStack.Dequeue() : Colors.Red), StrokeThickness = 2 };
                         ElementDevice.Height = pt.Size.Height + Padding;
                         ElementDevice.Width = pt.Size.Width + Padding;
                         TextBlock text = new TextBlock() { Text = pt.TouchDevice.Id.ToString() };
@@ -252,14 +250,13 @@ namespace TouchManipulation
             {
                 // If the frame cannot give points relative to LayoutRoot, the whole frame is
                 // dropped.
-                TouchPoints = e.GetTouchPoints((UIElement)LayoutRoot);
+                TouchPoints = e.GetTouchPoints(LayoutRoot);
             }
             catch (ArgumentException)
             {
                 return;
             }
 
-            int TouchPointsCount = TouchPoints.Count;
             TouchPoint primaryTouchPoint = e.GetPrimaryTouchPoint(LayoutRoot);
 
             foreach (TouchPoint pt in TouchPoints)
@@ -619,17 +616,17 @@ namespace TouchManipulation
             return angle;
         }
         /// <summary>
-        /// This is the bearing of p1 seen from p2 with y pointing up, using the names dY and dX as
-        /// they stand. With p1 directly above or below p2 the division gives an infinity, so the
-        /// angle is +/-pi/2; it returns 0 only when the points are the same.
+        /// This is the bearing of p1 seen from p2 with y pointing up. With p1 directly above or
+        /// below p2 the division gives an infinity, so the angle is +/-pi/2; it returns 0 only
+        /// when the points are the same.
         /// </summary>
         private static double GetAngle(Point p1, Point p2)
         {
-            double dY = p1.X - p2.X;
-            double dX = p2.Y - p1.Y;
-            if (dY == 0 & dX == 0) { return 0; }
-            double angle = Math.Atan(dX / dY);
-            if (dY < 0) { return Math.PI + angle; }
+            double dx = p1.X - p2.X;
+            double dy = p2.Y - p1.Y;
+            if (dx == 0 & dy == 0) { return 0; }
+            double angle = Math.Atan(dy / dx);
+            if (dx < 0) { return Math.PI + angle; }
             return angle;
         }
         /// <summary>
